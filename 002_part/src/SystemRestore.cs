@@ -92,7 +92,7 @@ namespace SystemRestore
                 backPathList.Add(add);
             }
 
-            bool isCompleted = false;
+            bool isCompleted = true;
             foreach (PathData item in backPathList )
             {
                 isCompleted = Copy(item.Moto , item.Saki);

@@ -134,7 +134,7 @@ namespace SystemBackup
 
             {
                 //データフォルダから直下の全ファイルをコピーしていく
-                bool flag = false;
+                bool flag = true;
                 foreach (var item in copylist)
                 {
                     flag = Copy(item.Moto, item.Saki);
