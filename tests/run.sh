@@ -51,6 +51,22 @@ run "$backup_exe"
 expect_code $code 0
 for s in "" a b c; do expect_file "$HOME/ScoolProKaikei/Spkaikei2020$s/old$s.dat" "2020$s"; done
 
+new_case "backup when only one install has a data folder"
+put_file "$inst2021/dataSP2015" kaikei.dat 2021
+run "$backup_exe"
+expect_code $code 0
+expect_file "$HOME/ScoolProKaikei/Spkaikei2020/kaikei.dat" 2021
+
+new_case "backup when a copy fails keeps the earlier backup"
+for s in "" a b c; do mkdir -p "$inst2021$s/dataSP2015"; done
+put_file "$inst2021/dataSP2015" kaikei.dat 2021
+# A socket can't be read, as a locked file can't on Windows.
+perl -MIO::Socket::UNIX -e 'IO::Socket::UNIX->new(Local => $ARGV[0], Listen => 1) or die "$!\n"' "$inst2021/dataSP2015/locked.dat"
+put_file "$HOME/ScoolProKaikei/Spkaikei2020" kaikei.dat earlier
+run "$backup_exe"
+expect_code $code 99
+expect_file "$HOME/ScoolProKaikei/Spkaikei2020/kaikei.dat" earlier
+
 new_case "nothing installed"
 run "$backup_exe"
 expect_code $code 0

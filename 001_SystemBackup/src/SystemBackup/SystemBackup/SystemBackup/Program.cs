@@ -66,7 +66,9 @@ namespace SystemBackup
             }
 
             //バックアップ先のユーザーフォルダのパスを取得
-            string cpFolderPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ScoolProKaikei");
+            string bkFolderPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ScoolProKaikei");
+            //新しいバックアップは別のフォルダに作り、コピーできてから入れ替える
+            string cpFolderPath = bkFolderPath + "_new";
 
             //フォルダを削除する
             if (System.IO.Directory.Exists(cpFolderPath))
@@ -86,6 +88,7 @@ namespace SystemBackup
             List<PathData> copylist = new List<PathData>();
 
             //データフォルダ内すべて
+            if (FolderExists(System.IO.Path.Combine(Path1, "dataSP2015")))
             {
                 var filenames = System.IO.Directory.GetFiles(System.IO.Path.Combine(Path1, "dataSP2015"));
                 foreach (var item in filenames)
@@ -97,6 +100,7 @@ namespace SystemBackup
                     copylist.Add(po);
                 }
             }
+            if (FolderExists(System.IO.Path.Combine(Path2, "dataSP2015")))
             {
                 var filenames = System.IO.Directory.GetFiles(System.IO.Path.Combine(Path2, "dataSP2015"));
                 foreach (var item in filenames)
@@ -108,6 +112,7 @@ namespace SystemBackup
                     copylist.Add(po);
                 }
             }
+            if (FolderExists(System.IO.Path.Combine(Path3, "dataSP2015")))
             {
                 var filenames = System.IO.Directory.GetFiles(System.IO.Path.Combine(Path3, "dataSP2015"));
                 foreach (var item in filenames)
@@ -119,6 +124,7 @@ namespace SystemBackup
                     copylist.Add(po);
                 }
             }
+            if (FolderExists(System.IO.Path.Combine(Path4, "dataSP2015")))
             {
                 var filenames = System.IO.Directory.GetFiles(System.IO.Path.Combine(Path4, "dataSP2015"));
                 foreach (var item in filenames)
@@ -149,6 +155,13 @@ namespace SystemBackup
                     return (int)KekkaEnum.コピー失敗;
                 }
             }
+
+            //前のバックアップと入れ替える
+            if (System.IO.Directory.Exists(bkFolderPath))
+            {
+                System.IO.Directory.Delete(bkFolderPath, true);
+            }
+            System.IO.Directory.Move(cpFolderPath, bkFolderPath);
 
             return (int)KekkaEnum.成功;
         }
