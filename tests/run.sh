@@ -3,8 +3,8 @@
 # and checks the exit code and the files on disk.
 set -u
 root="$(cd "$(dirname "$0")/.." && pwd)"
-backup_dir="$root/001_SystemBackup/src/SystemBackup/SystemBackup/SystemBackup"
-restore_dir="$root/002_part/src"
+backup_dir="$root/SystemBackup"
+restore_dir="$root/SystemRestore"
 dotnet build -nologo -v q "$backup_dir/SystemBackup.csproj" || exit 1
 dotnet build -nologo -v q "$restore_dir/SystemRestore.csproj" || exit 1
 backup_exe="$backup_dir/bin/Debug/net48/SystemBackup.exe"
