@@ -33,7 +33,7 @@ namespace SystemBackup
             string Path4 = "";
             if (!(FolderExists(instPath11) || FolderExists(instPath12) || FolderExists(instPath13) || FolderExists(instPath14) || FolderExists(instPath21) || FolderExists(instPath22) || FolderExists(instPath23) || FolderExists(instPath24)))
             {
-                return 0;
+                return (int)KekkaEnum.成功;
             }
 
             var dataFolderPath11 = System.IO.Path.Combine(instPath11, "dataSP2015");
@@ -47,7 +47,7 @@ namespace SystemBackup
 
             if (!(FolderExists(dataFolderPath11) || FolderExists(dataFolderPath21) || FolderExists(dataFolderPath12) || FolderExists(dataFolderPath22) || FolderExists(dataFolderPath13) || FolderExists(dataFolderPath23) || FolderExists(dataFolderPath14) || FolderExists(dataFolderPath24)))
             {
-                return 0;
+                return (int)KekkaEnum.成功;
             }
 
             if (FolderExists(dataFolderPath21) || FolderExists(dataFolderPath22)  || FolderExists(dataFolderPath23) || FolderExists(dataFolderPath24))
