@@ -23,19 +23,19 @@ namespace SystemRestore
 
 
             // 本番は４つ要る。
-            string s1 = Path.Combine(instPath1, @"dataSP2015");
-            string s2 = Path.Combine(instPath2, @"dataSP2015");
-            string s3 = Path.Combine(instPath3, @"dataSP2015");
-            string s4 = Path.Combine(instPath4, @"dataSP2015");
-            if (FolderExists(s1) == false & FolderExists(s2) == false & FolderExists(s3) == false & FolderExists(s4) == false)
+            string dataFolderPath1 = Path.Combine(instPath1, @"dataSP2015");
+            string dataFolderPath2 = Path.Combine(instPath2, @"dataSP2015");
+            string dataFolderPath3 = Path.Combine(instPath3, @"dataSP2015");
+            string dataFolderPath4 = Path.Combine(instPath4, @"dataSP2015");
+            if (FolderExists(dataFolderPath1) == false & FolderExists(dataFolderPath2) == false & FolderExists(dataFolderPath3) == false & FolderExists(dataFolderPath4) == false)
             {
                 return (int)KekkaEnum.成功;
             }
 
 
             //MyDocument重要データ。
-            string md = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"ScoolProKaikei");
-            if (FolderExists(md) == false)
+            string bkFolderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"ScoolProKaikei");
+            if (FolderExists(bkFolderPath) == false)
             {
                 return (int)KekkaEnum.成功;
             }
@@ -43,50 +43,50 @@ namespace SystemRestore
 
             //復元を行う。
             // 移動対象となるフォルダ名リスト
-            List<string> abc = new List<string>();
-            abc.Add(@"Spkaikei2020");
-            abc.Add(@"Spkaikei2020a");
-            abc.Add(@"Spkaikei2020b");
-            abc.Add(@"Spkaikei2020c");
+            List<string> foldernamelist = new List<string>();
+            foldernamelist.Add(@"Spkaikei2020");
+            foldernamelist.Add(@"Spkaikei2020a");
+            foldernamelist.Add(@"Spkaikei2020b");
+            foldernamelist.Add(@"Spkaikei2020c");
 
             // コピーするファイルを取得
             List<PathData> backPathList = new List<PathData>();
-            foreach (string fname in Directory.GetFiles(Path.Combine(md, @"Spkaikei2020")))
+            foreach (string fname in Directory.GetFiles(Path.Combine(bkFolderPath, @"Spkaikei2020")))
             {
                 PathData add = new PathData
                 {
-                    Moto = Path.Combine(md, @"Spkaikei2020", Path.GetFileName(fname)),
+                    Moto = Path.Combine(bkFolderPath, @"Spkaikei2020", Path.GetFileName(fname)),
                     Saki = Path.Combine(instPath1, @"dataSP2015", Path.GetFileName(fname)),
                 };
                 backPathList.Add(add);
             }
 
 
-            foreach (string fname in Directory.GetFiles(Path.Combine(md, @"Spkaikei2020a")))
+            foreach (string fname in Directory.GetFiles(Path.Combine(bkFolderPath, @"Spkaikei2020a")))
             {
                 PathData add = new PathData
                 {
-                    Moto = Path.Combine(md, @"Spkaikei2020a", Path.GetFileName(fname)),
+                    Moto = Path.Combine(bkFolderPath, @"Spkaikei2020a", Path.GetFileName(fname)),
                     Saki = Path.Combine(instPath2, @"dataSP2015", Path.GetFileName(fname)),
                 };
                 backPathList.Add(add);
             }
 
-            foreach (string fname in Directory.GetFiles(Path.Combine(md, @"Spkaikei2020b")))
+            foreach (string fname in Directory.GetFiles(Path.Combine(bkFolderPath, @"Spkaikei2020b")))
             {
                 PathData add = new PathData
                 {
-                    Moto = Path.Combine(md, @"Spkaikei2020b", Path.GetFileName(fname)),
+                    Moto = Path.Combine(bkFolderPath, @"Spkaikei2020b", Path.GetFileName(fname)),
                     Saki = Path.Combine(instPath3, @"dataSP2015", Path.GetFileName(fname)),
                 };
                 backPathList.Add(add);
             }
 
-            foreach (string fname in Directory.GetFiles(Path.Combine(md, @"Spkaikei2020c")))
+            foreach (string fname in Directory.GetFiles(Path.Combine(bkFolderPath, @"Spkaikei2020c")))
             {
                 PathData add = new PathData
                 {
-                    Moto = Path.Combine(md, @"Spkaikei2020c", Path.GetFileName(fname)),
+                    Moto = Path.Combine(bkFolderPath, @"Spkaikei2020c", Path.GetFileName(fname)),
                     Saki = Path.Combine(instPath4, @"dataSP2015", Path.GetFileName(fname)),
                 };
                 backPathList.Add(add);
